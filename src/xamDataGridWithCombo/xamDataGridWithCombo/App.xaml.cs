@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace xamDataGridWithCombo
+{
+    public partial class App : Application
+    {
+    }
+}
