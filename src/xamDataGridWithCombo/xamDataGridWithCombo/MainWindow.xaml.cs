@@ -354,6 +354,13 @@ namespace xamDataGridWithCombo
         }
 
         /// <summary>  
+        /// Data record presenter loaded event handler
+        /// </summary>
+        private void DataRecordPresenter_Loaded(object sender, RoutedEventArgs e)
+        {
+        }
+
+        /// <summary>  
         /// Function to set destination attribute label
         /// </summary>
         private void XamComboEditor_ValueChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
