@@ -364,6 +364,11 @@ namespace Infragistics.Windows.Editors
             set { ItemsProvider.ItemsSource = value; }
         }
 
+        /// <summary>
+        /// The Style of the ComboBox that drops down the items.
+        /// </summary>
+        public Style ComboBoxStyle { get; set; }
+
         public string DisplayMemberPath { get; set; }
 
         public string ValuePath { get; set; }
