@@ -180,7 +180,7 @@ namespace xamDataGridWithCombo
                     if (filterVal != "New Attribute")
                     {
                         string _filterStr = getFilterString();
-                        _dtDestModsAttr.DefaultView.RowFilter = null;
+                        ((DataView)combo.ItemsSource).RowFilter = null;
                         if (!string.IsNullOrEmpty(_filterStr.Trim()))
                         {
                             if (!string.IsNullOrEmpty(filterVal))
