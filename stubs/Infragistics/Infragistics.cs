@@ -101,7 +101,7 @@ namespace Infragistics.Windows.DataPresenter
             get { return new FieldLength(); }
         }
 
-        public double Value { get; private set; }
+        internal double Value { get; private set; }
     }
 
     public class XamDataGrid : Control
@@ -131,24 +131,10 @@ namespace Infragistics.Windows.DataPresenter
 
         public RecordCollection Records { get; private set; }
 
-        Cell _activeCell;
-
         /// <summary>
-        /// Activating a cell raises CellActivating first; a handler that cancels keeps the cell that was active.
+        /// Nothing is drawn, so no cell is clicked and none is active.
         /// </summary>
-        public Cell ActiveCell
-        {
-            get { return _activeCell; }
-            set
-            {
-                var args = new CellActivatingEventArgs(value);
-                CellActivating?.Invoke(this, args);
-                if (!args.Cancel)
-                {
-                    _activeCell = value;
-                }
-            }
-        }
+        public Cell ActiveCell { get; }
 
         public event EventHandler<CellActivatingEventArgs> CellActivating;
 
