@@ -12,7 +12,7 @@ namespace xamDataGridWithCombo
         /// <summary>  
         ///template for items in combobox  
         /// </summary>  
-        public DataTemplate DefaultnDataTemplate
+        public DataTemplate DefaultDataTemplate
         {
             get; set;
         }
@@ -41,7 +41,7 @@ namespace xamDataGridWithCombo
                 return HyperLinkDataTemplate;
             }
             else
-                return DefaultnDataTemplate;
+                return DefaultDataTemplate;
         }
     }
 }
