@@ -89,9 +89,9 @@ namespace xamDataGridWithCombo
                     //**************** begin SourceModAttrLabel Settings ****************       
                     if (_field.Name == "SourceModAttrLabel")
                     {
-                        var _setter = this.TryFindResource("SourceModAttrLabelStyle") as Style;
+                        var _style = this.TryFindResource("SourceModAttrLabelStyle") as Style;
 
-                        _field.Settings.CellValuePresenterStyle = _setter;
+                        _field.Settings.CellValuePresenterStyle = _style;
                         _field.Label = Convert.ToString("TestModule") + " Attributes";
                         _field.Width = FieldLength.Auto;
                         _field.IsScrollTipField = true;
@@ -127,21 +127,21 @@ namespace xamDataGridWithCombo
                 _dtDestModsAttr.Columns.Add("InUse");
                 _dtDestModsAttr.Columns.Add("SortOrder");
 
-                DataRow _rowDestSit = _dtDestModsAttr.NewRow();
-                _rowDestSit["Field"] = "ComboVal1";
-                _rowDestSit["Label"] = "Combo Label One";
-                _rowDestSit["DataType"] = "CURRENCY";
-                _rowDestSit["InUse"] = 1;
-                _rowDestSit["SortOrder"] = 0;
-                _dtDestModsAttr.Rows.Add(_rowDestSit);
+                DataRow _rowDestModAttr = _dtDestModsAttr.NewRow();
+                _rowDestModAttr["Field"] = "ComboVal1";
+                _rowDestModAttr["Label"] = "Combo Label One";
+                _rowDestModAttr["DataType"] = "CURRENCY";
+                _rowDestModAttr["InUse"] = 1;
+                _rowDestModAttr["SortOrder"] = 0;
+                _dtDestModsAttr.Rows.Add(_rowDestModAttr);
                 
-                _rowDestSit = _dtDestModsAttr.NewRow();
-                _rowDestSit["Field"] = "ComboVal2";
-                _rowDestSit["Label"] = "Combo Label Two";
-                _rowDestSit["DataType"] = "CURRENCY";
-                _rowDestSit["InUse"] = 1;
-                _rowDestSit["SortOrder"] = 0;
-                _dtDestModsAttr.Rows.Add(_rowDestSit);
+                _rowDestModAttr = _dtDestModsAttr.NewRow();
+                _rowDestModAttr["Field"] = "ComboVal2";
+                _rowDestModAttr["Label"] = "Combo Label Two";
+                _rowDestModAttr["DataType"] = "CURRENCY";
+                _rowDestModAttr["InUse"] = 1;
+                _rowDestModAttr["SortOrder"] = 0;
+                _dtDestModsAttr.Rows.Add(_rowDestModAttr);
 
                 
                 xdgAttributes.Records.FieldLayout.Fields["DestinationModAttrLabel"].Settings.EditorStyle = (System.Windows.Style)TryFindResource("ComboStyle");
@@ -237,17 +237,17 @@ namespace xamDataGridWithCombo
                 {
                     if ((sender as XamComboEditor).ItemsSource == null)
                     {
-                        DataTable _dtDestModsAttr = new DataTable();
-                        _dtDestModsAttr = this._dtDestModsAttr.Copy();
-                        if (IsValidDataTable(_dtDestModsAttr))
+                        DataTable _dtComboItems = new DataTable();
+                        _dtComboItems = this._dtDestModsAttr.Copy();
+                        if (IsValidDataTable(_dtComboItems))
                         {
-                            DataRow _row = _dtDestModsAttr.NewRow();
+                            DataRow _row = _dtComboItems.NewRow();
                             _row["Field"] = "New Attribute";
                             _row["Label"] = "New Attribute";
                             _row["SortOrder"] = 100 ;
-                            _dtDestModsAttr.Rows.Add(_row);
+                            _dtComboItems.Rows.Add(_row);
 
-                            (sender as XamComboEditor).ItemsSource = _dtDestModsAttr.DefaultView;
+                            (sender as XamComboEditor).ItemsSource = _dtComboItems.DefaultView;
                             (sender as XamComboEditor).ValuePath = "Label";
 
                             //** DRIVE CORRECT SORT ORDER **/
