@@ -92,7 +92,7 @@ namespace xamDataGridWithCombo
                         var _style = this.TryFindResource("SourceModAttrLabelStyle") as Style;
 
                         _field.Settings.CellValuePresenterStyle = _style;
-                        _field.Label = Convert.ToString("TestModule") + " Attributes";
+                        _field.Label = "TestModule" + " Attributes";
                         _field.Width = FieldLength.Auto;
                         _field.IsScrollTipField = true;
                         _field.Settings.AutoSizeOptions = FieldAutoSizeOptions.All;
@@ -118,8 +118,6 @@ namespace xamDataGridWithCombo
                 }            
 
                 //bind combo items
-                ComboBoxItemsProvider _mycomboTempl = this.TryFindResource("cbipModAttribute") as ComboBoxItemsProvider;
-
                 _dtDestModsAttr = new DataTable();
                 _dtDestModsAttr.Columns.Add("Field");
                 _dtDestModsAttr.Columns.Add("Label");
@@ -237,8 +235,7 @@ namespace xamDataGridWithCombo
                 {
                     if ((sender as XamComboEditor).ItemsSource == null)
                     {
-                        DataTable _dtComboItems = new DataTable();
-                        _dtComboItems = this._dtDestModsAttr.Copy();
+                        DataTable _dtComboItems = _dtDestModsAttr.Copy();
                         if (IsValidDataTable(_dtComboItems))
                         {
                             DataRow _row = _dtComboItems.NewRow();
