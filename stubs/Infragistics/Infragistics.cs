@@ -342,7 +342,7 @@ namespace Infragistics.Windows.Editors
             set { SetValue(EditTemplateProperty, value); }
         }
 
-        public ComboBoxItemsProvider ItemsProvider { get; set; } = new ComboBoxItemsProvider();
+        public ComboBoxItemsProvider ItemsProvider { get; } = new ComboBoxItemsProvider();
 
         public IEnumerable ItemsSource
         {
